@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+using System.Web;
+
+namespace pro.Models
+{
+    public class msg
+    {
+        public List<User> userData = new List<User>();
+        private List<Message> msgData = new List<Message>();
+        public User us = new User();
+        public List<User> UserData
+        {
+            get { return userData;  }
+            set { userData = value; }
+        }
+        public List<Message> MsgData
+        {
+            get { return msgData; }
+            set { msgData = value; }
+        }
+        public User Us
+        {
+            get { return us; }
+            set { us = value; }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Linq;
+using System.Web;
+
+namespace pro.Models
+{
+    public class tbls
+    {
+        public IQueryable<User> UserData { get; set; }
+        public IQueryable<Request> ReqData { get; set; }
+    }
+}
