@@ -30,15 +30,15 @@ namespace pro.Models
             r.Id = 0;
             return r;
         }
-        public void savepost(Post u)
+        public void savepost(pro.Post u)
         {
             cx.Posts.Add(u);
             cx.SaveChanges();
         }
-        public List<Post> getposts(int id)
+        public List<pro.Post> getposts(int id)
         {
             string uid = id.ToString();
-            List<Post> temp = cx.Posts.Select(x => x).Where(y => y.Posted_By == uid).ToList();
+            List<pro.Post> temp = cx.Posts.Select(x => x).Where(y => y.Posted_By == uid).ToList();
             return temp;
         }
        

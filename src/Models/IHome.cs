@@ -9,7 +9,7 @@ namespace pro.Models
         User login(User u);
         bool CheckUserName(User u);
         User signup(User u);
-        void savepost(Post u);
-        List<Post> getposts(int id);
+        void savepost(pro.Post u);
+        List<pro.Post> getposts(int id);
     }
 }

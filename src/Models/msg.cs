@@ -6,14 +6,14 @@ namespace pro.Models
     public class msg
     {
         public List<User> userData = new List<User>();
-        private List<Message> msgData = new List<Message>();
+        private List<pro.Message> msgData = new List<pro.Message>();
         public User us = new User();
         public List<User> UserData
         {
             get { return userData;  }
             set { userData = value; }
         }
-        public List<Message> MsgData
+        public List<pro.Message> MsgData
         {
             get { return msgData; }
             set { msgData = value; }

@@ -6,6 +6,6 @@ namespace pro.Models
     public class tbls
     {
         public IQueryable<User> UserData { get; set; }
-        public IQueryable<Request> ReqData { get; set; }
+        public IQueryable<pro.Request> ReqData { get; set; }
     }
 }

@@ -1,0 +1,49 @@
+using System.Diagnostics;
+using System.Net;
+using Xunit;
+
+namespace Tests
+{
+    // Starts the site with ./start.sh on loopback (PORT, default 8180) for all web tests, and stops it after.
+    public class Site : IDisposable
+    {
+        public static readonly string Root = FindRoot();
+        public readonly string Url = "http://127.0.0.1:" + (Environment.GetEnvironmentVariable("TEST_PORT") ?? "8180") + "/";
+        readonly Process start;
+
+        public Site()
+        {
+            var psi = new ProcessStartInfo("bash", "start.sh") { WorkingDirectory = Root };
+            psi.Environment["PORT"] = new Uri(Url).Port.ToString();
+            start = Process.Start(psi);
+            using var c = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+            for (var until = DateTime.Now.AddSeconds(120); ; Thread.Sleep(500))
+            {
+                try { if (c.GetAsync(Url).Result.StatusCode == HttpStatusCode.OK) return; }
+                catch (AggregateException) when (DateTime.Now < until) { }
+                if (DateTime.Now > until) throw new Exception("site did not start");
+            }
+        }
+
+        static string FindRoot()
+        {
+            var d = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!File.Exists(Path.Combine(d.FullName, "start.sh"))) d = d.Parent;
+            return d.FullName;
+        }
+
+        public HttpClient Client() =>
+            new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(Url) };
+
+        public static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
+
+        public void Dispose()
+        {
+            Process.Start("kill", start.Id.ToString()).WaitForExit();
+            start.WaitForExit(20000);
+        }
+    }
+
+    [CollectionDefinition("site")]
+    public class SiteCollection : ICollectionFixture<Site> { }
+}
