@@ -37,6 +37,20 @@ namespace Tests
 
         public static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
 
+        // Signs up a new user through the landing page's form; the client is then logged in.
+        public static Task<string> SignUp(HttpClient c, string user, string fname = "Ann", string lname = "Lee") =>
+            Post(c, "Home/signup", ("Fname", fname), ("Lname", lname), ("UserName", user), ("Email", user + "@example.org"),
+                ("Password", "pw1"), ("DOB", "2000-02-03"), ("Gender", "Female"));
+
+        public static async Task<string> Post(HttpClient c, string url, params (string, string)[] fields)
+        {
+            var r = await c.PostAsync(url, new FormUrlEncodedContent(fields.Select(f => new KeyValuePair<string, string>(f.Item1, f.Item2))));
+            return await r.Content.ReadAsStringAsync();
+        }
+
+        public static async Task<System.Text.Json.JsonElement> Json(HttpClient c, string url) =>
+            System.Text.Json.JsonDocument.Parse(await c.GetStringAsync(url)).RootElement;
+
         public void Dispose()
         {
             Process.Start("kill", start.Id.ToString()).WaitForExit();

@@ -179,9 +179,9 @@ namespace pro.Controllers
             if (postedfile.ContentLength > 0)
             {
                 // posting a new pic
-                string pathForSaving = uid+"post\\";            
+                string pathForSaving = uid+"post/";            
                 String filename = name.ToString()+Path.GetFileName(postedfile.FileName);
-                postedfile.SaveAs(Server.MapPath("~\\Images\\" + pathForSaving + filename));
+                postedfile.SaveAs(Server.MapPath("~/Images/" + pathForSaving + filename));
                 uid = int.Parse(Session["Id"].ToString());
                 var q = from x in cx.Users where x.Id == uid select x;
                 foreach (var item in q)

@@ -81,25 +81,25 @@ namespace pro.Controllers
             int i = int.Parse(Session["Id"].ToString());
             List<string> lst = new List<string>();
             string redr;
-            DirectoryInfo cvdr = new DirectoryInfo(Server.MapPath(@"~\Images\"+i+"cover\\")) ;
+            DirectoryInfo cvdr = new DirectoryInfo(Server.MapPath("~/Images/"+i+"cover/")) ;
             List<FileInfo> tsks = cvdr.GetFiles().ToList();
             foreach (FileInfo j in tsks)
             {
-                redr = "~/Images/" + i + "cover/" + j;
+                redr = "~/Images/" + i + "cover/" + j.Name;
                 lst.Add(Url.Content(redr));
             }
-            DirectoryInfo dpdr = new DirectoryInfo(Server.MapPath(@"~\Images\" + i + "dp\\"));
+            DirectoryInfo dpdr = new DirectoryInfo(Server.MapPath("~/Images/" + i + "dp/"));
               tsks = dpdr.GetFiles().ToList();
             foreach (FileInfo j in tsks)
             {
-                redr = "~/Images/" + i + "dp/" + j;
+                redr = "~/Images/" + i + "dp/" + j.Name;
                 lst.Add(Url.Content(redr));
             }
-            DirectoryInfo postdr = new DirectoryInfo(Server.MapPath(@"~\Images\" + i + "post\\"));
+            DirectoryInfo postdr = new DirectoryInfo(Server.MapPath("~/Images/" + i + "post/"));
              tsks = postdr.GetFiles().ToList();
             foreach (FileInfo j in tsks)
             {
-                redr = "~/Images/" + i + "post/" + j;
+                redr = "~/Images/" + i + "post/" + j.Name;
                 lst.Add(Url.Content(redr));
             }
             return Json(lst, JsonRequestBehavior.AllowGet);
@@ -113,10 +113,10 @@ namespace pro.Controllers
             HttpPostedFileBase uplodedimg = Request.Files[0];
             if (uplodedimg.ContentLength> 0)
             {
-                string path = i + @"cover\";
+                string path = i + "cover/";
                 string filename = obj.ToString() + Path.GetFileName(uplodedimg.FileName);
-                uplodedimg.SaveAs(Server.MapPath(@"~\Images\" + path + filename));
-                ViewBag.cvr = Url.Content(@"~\Images\" + path + filename);
+                uplodedimg.SaveAs(Server.MapPath("~/Images/" + path + filename));
+                ViewBag.cvr = Url.Content("~/Images/" + path + filename);
                 i= int.Parse(Session["Id"].ToString());
                 foreach (var j in cx.Users.Select(x => x).Where(y => y.Id == i))
                 {
@@ -196,10 +196,10 @@ namespace pro.Controllers
             HttpPostedFileBase uplodedimg = Request.Files[0];
             if (uplodedimg.ContentLength > 0)
             {
-                string path = i + @"dp\";
+                string path = i + "dp/";
                 string filename = obj.ToString() + Path.GetFileName(uplodedimg.FileName);
-                uplodedimg.SaveAs(Server.MapPath(@"~\Images\" + path + filename));
-                ViewBag.prof = Url.Content(@"~\Images\" + path + filename);
+                uplodedimg.SaveAs(Server.MapPath("~/Images/" + path + filename));
+                ViewBag.prof = Url.Content("~/Images/" + path + filename);
                 i = int.Parse(Session["Id"].ToString());
                 foreach (var j in cx.Users.Select(x => x).Where(y => y.Id == i))
                 {
