@@ -6,7 +6,8 @@ cd "$(dirname "$0")"
 PORT=${PORT:-8080}
 FCGI_PORT=${FCGI_PORT:-$((PORT + 1000))}
 RUN=$PWD/.run/$PORT
-mkdir -p "$RUN"
+mkdir -p "$RUN/tmp"
+export TMPDIR=$RUN/tmp  # its compiled views, apart from a site on another port
 cat > "$RUN/nginx.conf" <<CONF
 daemon off;
 pid $RUN/nginx.pid;

@@ -1,0 +1,85 @@
+using Xunit;
+
+namespace Tests
+{
+    [Collection("site")]
+    public class SearchTests
+    {
+        readonly Site site;
+        public SearchTests(Site site) { this.site = site; }
+
+        async Task<(HttpClient client, int id, string user, string fname)> NewUser()
+        {
+            var c = site.Client();
+            var user = Site.Unique("u");
+            var fname = Site.Unique("Fn");
+            await Site.SignUp(c, user, fname, "Doe");
+            return (c, (await Site.Json(c, "Profile1/about")).GetProperty("Id").GetInt32(), user, fname);
+        }
+
+        static Task<string> Search(HttpClient c, string text) => Site.Post(c, "Search/search", ("srch", text));
+
+        static async Task<string> FriendIdOf(HttpClient c)
+        {
+            var list = (await Site.Json(c, "Messages/GetMsg")).EnumerateArray().ToList();
+            return list.Last().GetProperty("Text").GetString();
+        }
+
+        [Fact]
+        public async Task SearchFindsOthersByPartOfFirstNameOrUserNameButNotOneself()
+        {
+            var a = await NewUser();
+            var b = await NewUser();
+
+            Assert.Contains("href=\"/Search/add/" + b.id + "\"", await Search(a.client, b.fname.Substring(1, 6)));
+            Assert.Contains(b.fname + " Doe", await Search(a.client, b.user));
+            Assert.DoesNotContain(a.fname, await Search(a.client, a.fname));
+            Assert.Contains("\"Fname\":\"" + b.fname + "\"", await a.client.GetStringAsync("Search/srch?term=" + b.fname.ToLower()));
+        }
+
+        [Fact]
+        public async Task AcceptedRequestMakesFriendsAndNotifiesTheSender()
+        {
+            var a = await NewUser();
+            var b = await NewUser();
+            await Search(a.client, b.user);
+
+            Assert.Contains("pending", await a.client.GetStringAsync("Search/add/" + b.id));
+            var requests = await b.client.GetStringAsync("Requests/requests");
+            Assert.Contains(a.fname + " Doe", requests);
+            Assert.Contains("href=\"/Requests/accept/" + a.id + "\"", requests);
+
+            Assert.Contains("Accepted", await b.client.GetStringAsync("Requests/accept/" + a.id));
+            Assert.Equal(b.id.ToString(), await FriendIdOf(a.client));
+            Assert.Equal(a.id.ToString(), await FriendIdOf(b.client));
+            Assert.Contains(b.fname + " Doe Accepted Your Friend Request", await a.client.GetStringAsync("Notifications/notifications"));
+        }
+
+        [Fact]
+        public async Task RejectedRequestShowsRejectedAndNotifiesTheSender()
+        {
+            var c = await NewUser();
+            var d = await NewUser();
+            await Search(c.client, d.user);
+            await c.client.GetStringAsync("Search/add/" + d.id);
+
+            var requests = await d.client.GetStringAsync("Requests/reject/" + c.id);
+            Assert.Contains("Rejected", requests);
+            Assert.DoesNotContain("/Requests/accept/", requests);
+            Assert.Contains("Rejected", await Search(c.client, d.user));
+            Assert.Contains(d.fname + " Doe Rejected Your Friend Request", await c.client.GetStringAsync("Notifications/notifications"));
+        }
+
+        [Theory]
+        [InlineData("Search/add/1")]
+        [InlineData("Requests/requests")]
+        [InlineData("Requests/accept/1")]
+        [InlineData("Notifications/notifications")]
+        [InlineData("Messages/messages")]
+        [InlineData("Settings/settings")]
+        public async Task PagesWithNoOneLoggedInAnswerTheLandingPage(string url)
+        {
+            Assert.Contains("action=\"/Home/signup\"", await site.Client().GetStringAsync(url));
+        }
+    }
+}
