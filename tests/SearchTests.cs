@@ -8,15 +8,6 @@ namespace Tests
         readonly Site site;
         public SearchTests(Site site) { this.site = site; }
 
-        async Task<(HttpClient client, int id, string user, string fname)> NewUser()
-        {
-            var c = site.Client();
-            var user = Site.Unique("u");
-            var fname = Site.Unique("Fn");
-            await Site.SignUp(c, user, fname, "Doe");
-            return (c, (await Site.Json(c, "Profile1/about")).GetProperty("Id").GetInt32(), user, fname);
-        }
-
         static Task<string> Search(HttpClient c, string text) => Site.Post(c, "Search/search", ("srch", text));
 
         static async Task<string> FriendIdOf(HttpClient c)
@@ -28,8 +19,8 @@ namespace Tests
         [Fact]
         public async Task SearchFindsOthersByPartOfFirstNameOrUserNameButNotOneself()
         {
-            var a = await NewUser();
-            var b = await NewUser();
+            var a = await site.NewUser();
+            var b = await site.NewUser();
 
             Assert.Contains("href=\"/Search/add/" + b.id + "\"", await Search(a.client, b.fname.Substring(1, 6)));
             Assert.Contains(b.fname + " Doe", await Search(a.client, b.user));
@@ -40,8 +31,8 @@ namespace Tests
         [Fact]
         public async Task AcceptedRequestMakesFriendsAndNotifiesTheSender()
         {
-            var a = await NewUser();
-            var b = await NewUser();
+            var a = await site.NewUser();
+            var b = await site.NewUser();
             await Search(a.client, b.user);
 
             Assert.Contains("pending", await a.client.GetStringAsync("Search/add/" + b.id));
@@ -58,8 +49,8 @@ namespace Tests
         [Fact]
         public async Task RejectedRequestShowsRejectedAndNotifiesTheSender()
         {
-            var c = await NewUser();
-            var d = await NewUser();
+            var c = await site.NewUser();
+            var d = await site.NewUser();
             await Search(c.client, d.user);
             await c.client.GetStringAsync("Search/add/" + d.id);
 

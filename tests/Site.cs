@@ -42,6 +42,16 @@ namespace Tests
             Post(c, "Home/signup", ("Fname", fname), ("Lname", lname), ("UserName", user), ("Email", user + "@example.org"),
                 ("Password", "pw1"), ("DOB", "2000-02-03"), ("Gender", "Female"));
 
+        // A new logged-in user with a unique user name and first name, last name "Doe".
+        public async Task<(HttpClient client, int id, string user, string fname)> NewUser()
+        {
+            var c = Client();
+            var user = Unique("u");
+            var fname = Unique("Fn");
+            await SignUp(c, user, fname, "Doe");
+            return (c, (await Json(c, "Profile1/about")).GetProperty("Id").GetInt32(), user, fname);
+        }
+
         public static async Task<string> Post(HttpClient c, string url, params (string, string)[] fields)
         {
             var r = await c.PostAsync(url, new FormUrlEncodedContent(fields.Select(f => new KeyValuePair<string, string>(f.Item1, f.Item2))));
