@@ -21,7 +21,7 @@ namespace Tests
             {
                 try { if (c.GetAsync(Url).Result.StatusCode == HttpStatusCode.OK) return; }
                 catch (AggregateException) when (DateTime.Now < until) { }
-                if (DateTime.Now > until) throw new Exception("site did not start");
+                if (DateTime.Now > until) { Dispose(); throw new Exception("site did not start: see .run/ for its logs"); }
             }
         }
 
