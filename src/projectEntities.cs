@@ -1,6 +1,5 @@
 namespace pro
 {
-    using System;
     using System.Configuration;
     using System.Data.Entity;
     using System.Data.Entity.Core.Common;
@@ -21,10 +20,12 @@ namespace pro
     [DbConfigurationType(typeof(SQLiteConfig))]
     public class projectEntities : DbContext
     {
+        static readonly string ConnectionString = ConfigurationManager.ConnectionStrings["projectEntities"].ConnectionString;
+
         static projectEntities() { Database.SetInitializer<projectEntities>(null); }
 
         public projectEntities()
-            : base(SQLiteFunctions.Open(ConfigurationManager.ConnectionStrings["projectEntities"].ConnectionString), true)
+            : base(SQLiteFunctions.Open(ConnectionString), true)
         {
         }
 
@@ -38,7 +39,7 @@ namespace pro
         // Creates the tables from the shipped schema where the database file lacks them.
         public static void EnsureCreated(string schemaSqlPath)
         {
-            using (var c = new SQLiteConnection(ConfigurationManager.ConnectionStrings["projectEntities"].ConnectionString))
+            using (var c = new SQLiteConnection(ConnectionString))
             {
                 c.Open();
                 using (var cmd = c.CreateCommand())
