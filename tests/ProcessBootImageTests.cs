@@ -42,6 +42,18 @@ namespace Tests
             Assert.Equal(expected, Convert.ToHexString(File.ReadAllBytes(Path.Combine(dir, "out.bin"))).ToLower());
         }
 
+        [Fact]
+        public void PadsAShortBootloaderTailWith0xFFAfterItsData()
+        {
+            // bootloader: 4 bytes at byte 0x10002 (word 0x8001), above the start of the RAM window
+            Write("boot.hex", ":020000040001F9", ":04000200A1A2A3A470", ":00000001FF");
+            Write("app.hex", ":02000004007E7C", ":048000001234567868", ":00000001FF");
+
+            Assert.Equal(0, Run("2801", "boot.hex", "app.hex", "out.bin").code);
+            Assert.StartsWith("8001" + "000a" + "a1a2a3a4ffffffffffff" + "8001" + "0000",
+                Convert.ToHexString(File.ReadAllBytes(Path.Combine(dir, "out.bin"))).ToLower());
+        }
+
         [Theory]
         [InlineData(1, "Usage")]
         [InlineData(3, "does not support 9999", "9999", "a.hex", "b.hex", "o.bin")]

@@ -144,7 +144,7 @@ namespace ProcessBootImage
 							{
 								// The padding is written just past the loaded data, so the 10-byte
 								// tail sends 0xFF rather than leftover bytes.
-								uint16_ImageData.Buffer[(uint16_ImageData.MaxRAMAddress - uint16_ImageData.MinRAMAddress + 1) + i] = 0xFF;
+								uint16_ImageData.Buffer[(uint16_ImageData.MaxRAMAddress - 0x00010000 + 1) + i] = 0xFF;
 							}
 							end = 10;
 						}
