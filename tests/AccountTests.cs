@@ -10,18 +10,18 @@ namespace Tests
         readonly Site site;
         public AccountTests(Site site) { this.site = site; }
 
-        static MultipartFormDataContent Picture(string text = null)
+        static MultipartFormDataContent Picture(string text = null, string name = "pic.jpg")
         {
             var form = new MultipartFormDataContent();
             var file = new ByteArrayContent(File.ReadAllBytes(Path.Combine(Site.Root, "src/Images/male.jpg")));
             file.Headers.ContentType = new MediaTypeHeaderValue("image/jpeg");
-            form.Add(file, "file", "pic.jpg");
+            form.Add(file, "file", name);
             if (text != null) form.Add(new StringContent(text), "txt");
             return form;
         }
 
-        async Task<string> Upload(HttpClient c, string url, string text = null) =>
-            await (await c.PostAsync(url, Picture(text))).Content.ReadAsStringAsync();
+        async Task<string> Upload(HttpClient c, string url, string text = null, string name = "pic.jpg") =>
+            await (await c.PostAsync(url, Picture(text, name))).Content.ReadAsStringAsync();
 
         async Task AssertServed(HttpClient c, string url) =>
             Assert.Equal(HttpStatusCode.OK, (await c.GetAsync(url)).StatusCode);
@@ -63,13 +63,14 @@ namespace Tests
         }
 
         [Fact]
-        public async Task PostWithPictureIsListedWithItsPicture()
+        public async Task PostWithPictureIsListedWithItsPictureAndOtherFilesAreNotKept()
         {
             var c = site.Client();
             await Site.SignUp(c, Site.Unique("cy"));
 
             await Upload(c, "Home/save", "first post");
             await Upload(c, "Home/save", "second post");
+            await Upload(c, "Home/save", "not a picture", "notes.txt");
 
             var posts = (await Site.Json(c, "Home/posts")).EnumerateArray().ToList();
             Assert.Equal(new[] { "first post", "second post" }, posts.Select(p => p.GetProperty("Text").GetString()));
@@ -77,7 +78,7 @@ namespace Tests
         }
 
         [Fact]
-        public async Task NewCoverAndProfilePictureAreSavedAndShown()
+        public async Task NewCoverAndProfilePictureAreSavedAndShownAndOtherFilesAreNotKept()
         {
             var c = site.Client();
             await Site.SignUp(c, Site.Unique("di"));
@@ -85,6 +86,8 @@ namespace Tests
 
             await Upload(c, "Profile1/Save");
             await Upload(c, "Profile1/savedp");
+            await Upload(c, "Profile1/Save", null, "notes.txt");
+            await Upload(c, "Profile1/savedp", null, "notes.txt");
 
             var about = await Site.Json(c, "Profile1/about");
             var cover = "/Images/" + id + "cover/" + about.GetProperty("cover").GetString();

@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Tests
@@ -16,6 +17,7 @@ namespace Tests
         {
             var a = await site.NewUser();
             var b = await site.NewUser();
+            Assert.Single((await Site.Json(a.client, "Messages/GetMsg")).EnumerateArray());
             await Site.Post(a.client, "Search/search", ("srch", b.user));
             await a.client.GetStringAsync("Search/add/" + b.id);
             await b.client.GetStringAsync("Requests/accept/" + a.id);
@@ -31,19 +33,35 @@ namespace Tests
             Assert.Equal(new[] { "fine" }, await Texts(a.client, "Messages/getNew/" + b.id));
         }
 
+        // Saves the settings form as its page does: a POST with the page's anti-forgery token.
+        static async Task<string> Update(HttpClient c, string fname, string lname, string password)
+        {
+            var page = await c.GetStringAsync("Settings/settings");
+            var token = Regex.Match(page, "__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]*)\"").Groups[1].Value;
+            return await Site.Post(c, "Settings/Update", ("__RequestVerificationToken", token), ("Fname", fname), ("Lname", lname), ("Password", password));
+        }
+
         [Fact]
-        public async Task SettingsChangeTheFirstNameOnlyAndRefuseAnEmptyForm()
+        public async Task SettingsChangeFirstNameAndPasswordThroughTheFormOnlyAndRefuseAnEmptyForm()
         {
             var a = await site.NewUser();
 
-            Assert.Equal("true", await a.client.GetStringAsync("Settings/Update?Fname=Renamed&Lname=&Password="));
+            Assert.Equal("true", await Update(a.client, "Renamed", "", ""));
             var about = await Site.Json(a.client, "Profile1/about");
             Assert.Equal("Renamed", about.GetProperty("Fname").GetString());
             Assert.Equal("Doe", about.GetProperty("Lname").GetString());
-            Assert.Equal("pw1", about.GetProperty("Password").GetString());
             Assert.Equal(a.user, about.GetProperty("UserName").GetString());
+            Assert.Contains("<h2>Renamed Doe</h2>", await Site.Post(site.Client(), "Home/login", ("UserName", a.user), ("Password", "pw1")));
 
-            Assert.Equal("false", await a.client.GetStringAsync("Settings/Update?Fname=&Lname=&Password="));
+            // a new password is stored hashed and logs in; a plain GET changes nothing
+            Assert.Equal("true", await Update(a.client, "", "", "pw2"));
+            Assert.NotEqual("pw2", (await Site.Json(a.client, "Profile1/about")).GetProperty("Password").GetString());
+            Assert.Contains("<h2>Renamed Doe</h2>", await Site.Post(site.Client(), "Home/login", ("UserName", a.user), ("Password", "pw2")));
+            Assert.Contains("Invalid User Name or Password", await Site.Post(site.Client(), "Home/login", ("UserName", a.user), ("Password", "pw1")));
+            await a.client.GetAsync("Settings/Update?Fname=Other");
+            Assert.Equal("Renamed", (await Site.Json(a.client, "Profile1/about")).GetProperty("Fname").GetString());
+
+            Assert.Equal("false", await Update(a.client, "", "", ""));
             Assert.Contains("id=\"Fname\"", await a.client.GetStringAsync("Settings/settings"));
         }
     }

@@ -29,11 +29,12 @@ namespace Tests
         }
 
         [Fact]
-        public async Task AcceptedRequestMakesFriendsAndNotifiesTheSender()
+        public async Task AcceptedRequestMakesFriendsAndNotifiesTheSenderAndNoRequestMakesNone()
         {
             var a = await site.NewUser();
             var b = await site.NewUser();
             await Search(a.client, b.user);
+            await Search(b.client, a.user);
 
             Assert.Contains("pending", await a.client.GetStringAsync("Search/add/" + b.id));
             var requests = await b.client.GetStringAsync("Requests/requests");
@@ -44,6 +45,10 @@ namespace Tests
             Assert.Equal(b.id.ToString(), await FriendIdOf(a.client));
             Assert.Equal(a.id.ToString(), await FriendIdOf(b.client));
             Assert.Contains(b.fname + " Doe Accepted Your Friend Request", await a.client.GetStringAsync("Notifications/notifications"));
+
+            var e = await site.NewUser();
+            await e.client.GetStringAsync("Requests/accept/" + a.id);
+            Assert.DoesNotContain(e.fname, await a.client.GetStringAsync("Messages/messages"));
         }
 
         [Fact]
@@ -68,6 +73,8 @@ namespace Tests
         [InlineData("Notifications/notifications")]
         [InlineData("Messages/messages")]
         [InlineData("Settings/settings")]
+        [InlineData("Profile1/Save")]
+        [InlineData("Profile1/savedp")]
         public async Task PagesWithNoOneLoggedInAnswerTheLandingPage(string url)
         {
             Assert.Contains("action=\"/Home/signup\"", await site.Client().GetStringAsync(url));

@@ -165,6 +165,13 @@ namespace pro.Controllers
         }
 
 
+        // picture uploads keep one of these extensions, so no uploaded page is run from Images/
+        static readonly string[] pictureTypes = { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" };
+        public static bool IsPicture(HttpPostedFileBase file)
+        {
+            return file.ContentLength > 0 && pictureTypes.Contains(Path.GetExtension(file.FileName).ToLowerInvariant());
+        }
+
         /*************************************Save Button*************************************/
         [HttpPostAttribute()]
         public ActionResult save(){
@@ -176,7 +183,7 @@ namespace pro.Controllers
             int uid    = int.Parse(Session["Id"].ToString());
             //on save button
             var postedfile = Request.Files[0];
-            if (postedfile.ContentLength > 0)
+            if (IsPicture(postedfile))
             {
                 // posting a new pic
                 string pathForSaving = uid+"post/";            

@@ -30,6 +30,8 @@ namespace pro.Controllers
         }
         public JsonResult GetMsg()
         {
+            if (Session["Id"] == null)
+                return Json(false, JsonRequestBehavior.AllowGet);
             int uid = int.Parse(Session["Id"].ToString());
             msg ms = new msg();
             var q = from fr1 in cx.Friends from us2 in cx.Users where ((uid == fr1.U_Id) && (us2.Id == fr1.F_Id)) select new { us2};
@@ -40,7 +42,7 @@ namespace pro.Controllers
                 ms.UserData.Add(item.us2);
             }
           
-            if(ms.UserData != null)
+            if(ms.UserData.Count != 0)
             {
                 ms.Us = ms.UserData.First();
             }
@@ -52,6 +54,8 @@ namespace pro.Controllers
         }
         public JsonResult getNew(int id=0)
         {
+            if (Session["Id"] == null)
+                return Json(false, JsonRequestBehavior.AllowGet);
             int uid = int.Parse(Session["Id"].ToString());
             msg ms = new msg();
             ms.MsgData = cx.Messages.Select(x => x).Where(y => ((y.S_Id == id) && (y.R_Id == uid))).ToList<pro.Message>();
@@ -59,6 +63,8 @@ namespace pro.Controllers
         }
         public JsonResult start(int id)
         {
+            if (Session["Id"] == null)
+                return Json(false, JsonRequestBehavior.AllowGet);
             int uid = int.Parse(Session["Id"].ToString());
 
             msg sc = new msg();
@@ -76,6 +82,8 @@ namespace pro.Controllers
 
         public JsonResult sendmsg(string msg, int id)
         {
+            if (Session["Id"] == null)
+                return Json(false, JsonRequestBehavior.AllowGet);
             int uid = int.Parse(Session["Id"].ToString());
             Message m = new Message();
             m.S_Id = uid;

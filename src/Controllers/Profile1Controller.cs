@@ -109,9 +109,13 @@ namespace pro.Controllers
         public ActionResult Save()
         {
             Guid obj = Guid.NewGuid();
+            if (Session["Id"] == null)
+            {
+                return View("~/Views/Home/Index.cshtml");
+            }
             int i = int.Parse(Session["Id"].ToString());
             HttpPostedFileBase uplodedimg = Request.Files[0];
-            if (uplodedimg.ContentLength> 0)
+            if (HomeController.IsPicture(uplodedimg))
             {
                 string path = i + "cover/";
                 string filename = obj.ToString() + Path.GetFileName(uplodedimg.FileName);
@@ -192,9 +196,13 @@ namespace pro.Controllers
         public ActionResult savedp()
         {
             Guid obj = Guid.NewGuid();
+            if (Session["Id"] == null)
+            {
+                return View("~/Views/Home/Index.cshtml");
+            }
             int i = int.Parse(Session["Id"].ToString());
             HttpPostedFileBase uplodedimg = Request.Files[0];
-            if (uplodedimg.ContentLength > 0)
+            if (HomeController.IsPicture(uplodedimg))
             {
                 string path = i + "dp/";
                 string filename = obj.ToString() + Path.GetFileName(uplodedimg.FileName);

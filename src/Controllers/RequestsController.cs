@@ -35,6 +35,9 @@ namespace pro.Controllers
 
 
             int uid = int.Parse(Session["Id"].ToString());
+            Request r = cx.Requests.FirstOrDefault(item => item.RU_ID == id && item.U_Id == uid && item.Status == "pending");
+            if (r == null)
+                return RedirectToAction("requests");
             Friend f = new Friend();
             f.U_Id = uid;
             f.F_Id = id;
@@ -51,7 +54,6 @@ namespace pro.Controllers
             cx.Notifications.Add(n);
             cx.SaveChanges();
 
-            Request r = cx.Requests.FirstOrDefault(item => item.RU_ID == id && item.U_Id == uid);
             r.Status = "Accepted";
             cx.Entry(r).State = EntityState.Modified;
             cx.SaveChanges();
@@ -70,6 +72,8 @@ namespace pro.Controllers
 
             int uid = int.Parse(Session["Id"].ToString());
             Request r = cx.Requests.FirstOrDefault(item => item.RU_ID == id && item.U_Id == uid);
+            if (r == null)
+                return RedirectToAction("requests");
             r.Status = "Rejected";
             cx.Entry(r).State = EntityState.Modified;
             cx.SaveChanges();

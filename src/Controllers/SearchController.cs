@@ -9,7 +9,8 @@ namespace pro.Controllers
     public class SearchController : Controller
     {
         private projectEntities cx = new projectEntities();
-        public static string str;
+        // the last search term of this user's session
+        public string str { get { return (string)Session["srch"]; } set { Session["srch"] = value; } }
         public ActionResult Index()
         {
             return View("search");

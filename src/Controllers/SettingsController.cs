@@ -1,6 +1,7 @@
 using pro.Models;
 using System;
 using System.Web;
+using System.Web.Helpers;
 using System.Web.Mvc;
 
 namespace pro.Controllers
@@ -16,12 +17,16 @@ namespace pro.Controllers
 
             return View();
         }
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult Update(User u)
         {
             if(u.Fname == null && u.Lname == null && u.Password == null)
             {
                 return Json(false, JsonRequestBehavior.AllowGet);
             }
+            if (Session["Id"] == null)
+                return Json(false, JsonRequestBehavior.AllowGet);
             int id = int.Parse(Session["Id"].ToString());
             u.Id = id;
             User t = cx.Users.Find(id);
@@ -29,6 +34,8 @@ namespace pro.Controllers
                 u.Lname = t.Lname;
             if (u.Password == null)
                 u.Password = t.Password;
+            else
+                u.Password = Crypto.HashPassword(u.Password);
             if (u.Fname == null)
                 u.Fname = t.Fname;
 

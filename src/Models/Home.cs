@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
+using System.Web.Helpers;
 
 namespace pro.Models
 {
@@ -22,9 +23,10 @@ namespace pro.Models
         public User login(User u)
         {
             User r = new User();
-            foreach(User u1 in cx.Users.Select(x => x).Where(y=> ( y.UserName == u.UserName || y.Email == u.UserName) && y.Password == u.Password).ToArray())
+            foreach(User u1 in cx.Users.Select(x => x).Where(y=> ( y.UserName == u.UserName || y.Email == u.UserName)).ToArray())
             {
-                return u1;
+                if (u.Password != null && Crypto.VerifyHashedPassword(u1.Password, u.Password))
+                    return u1;
             }
             
             r.Id = 0;
@@ -70,7 +72,7 @@ namespace pro.Models
                 r.Id = 0;
                 return r;
             }
-            bool check2 = cx.Users.Any(e => e.Email.Equals(u.UserName));
+            bool check2 = cx.Users.Any(e => e.Email.Equals(u.Email));
 
             if (check2)
             {
@@ -79,6 +81,7 @@ namespace pro.Models
             }
             
             
+            u.Password = Crypto.HashPassword(u.Password);
             cx.Users.Add(u);
             cx.SaveChanges();
             return u;
