@@ -77,7 +77,7 @@ namespace ProcessBootImage
 			uint i = 0;
 
 			// Fill is stored high byte first, matching how words are read back.
-			while (i < (8*1024))
+			while (i < Buffer.Length)
 			{
 				Buffer[i++] = (byte) (fill >> 8);
 				Buffer[i++] = (byte) fill;

@@ -14,11 +14,11 @@ namespace ProcessBootImage
 	{
 		static int Main(string[] args)
 		{
-			bool isenable = true;
+			bool unsupported = true;
 			uint crcValue;
 
 			Dsp[] DspSetup = new Dsp[13];
-			for (int i = 0; i < 13; i++) {
+			for (int i = 0; i < DspSetup.Length; i++) {
 				DspSetup[i] = new Dsp();
 			}
 
@@ -46,15 +46,15 @@ namespace ProcessBootImage
 
 			// A model must match before the argument count is checked, so a bad model name returns
 			// CANNOTCREATEFILE even when arguments are missing.
-			for (uint i = 0; i < 13; i++) {
+			for (uint i = 0; i < DspSetup.Length; i++) {
 				if (args[0].Equals(DspSetup[i].TypeName, StringComparison.OrdinalIgnoreCase)) {
 					cur_dspsetup = DspSetup[i];
-					isenable = false;
+					unsupported = false;
 					break;
 				}
 			}
 
-			if (isenable)
+			if (unsupported)
 			{
 				Console.Error.WriteLine("Sorry,this version does not support {0} conversion", args[0]);
 				return (int) ReturnValue.CANNOTCREATEFILE;
@@ -85,13 +85,13 @@ namespace ProcessBootImage
 					//
 					//  load bootloader image into flash-as-RAM
 					//
-                RAMImageBuffer uint16_ImageData = new RAMImageBuffer(0);
+                RAMImageBuffer RAMImageData = new RAMImageBuffer(0);
 
 					using(StreamReader bootread = new StreamReader(args[1]))
 					{
 						string     inline;
 						Hex4       len  = new Hex4(0);
-						Hex4       uc   = new Hex4(0);
+						Hex4       upper = new Hex4(0);
 						Hex4       addr = new Hex4(0);
 						Hex4       work = new Hex4(0);
 
@@ -112,7 +112,7 @@ namespace ProcessBootImage
 									work.FromString(inline.Substring(9 + 2*(int)i, 2));
 									// The upper 16 bits from the last type 04 record combine with
 									// the 16-bit record offset to give the full byte address.
-									uint16_ImageData.Insert((uc.value << 16) + addr.value++, (byte) work.value);
+									RAMImageData.Insert((upper.value << 16) + addr.value++, (byte) work.value);
 								}
 							}
 							else if (inline.Substring(7,2) == "01" && inline.Length == 11)
@@ -121,7 +121,7 @@ namespace ProcessBootImage
 							}
 							else if (inline.Substring(7,2) == "04" && inline.Length == 15)
 							{    // Extended Linear address
-								uc.FromString(inline.Substring(9,4));
+								upper.FromString(inline.Substring(9,4));
 							}
 						}
 					}
@@ -129,51 +129,51 @@ namespace ProcessBootImage
 					//
 					//  Stream out the RAM image
 					//
-					uint start = uint16_ImageData.MinRAMAddress;
-					while (start <= uint16_ImageData.MaxRAMAddress)
+					uint start = RAMImageData.MinRAMAddress;
+					while (start <= RAMImageData.MaxRAMAddress)
 					{
-						var end = uint16_ImageData.MaxRAMAddress - start + 1;
+						var length = RAMImageData.MaxRAMAddress - start + 1;
 						// Blocks are capped at 256 bytes, short tails padded to 10 and odd lengths
 						// rounded up to whole words.
-						if (end > 256) end = 256;
+						if (length > 256) length = 256;
 
-						else if (end < 10)
+						else if (length < 10)
 						{
-							var fill = 10 - end;
+							var fill = 10 - length;
 							for (var i = 0; i < fill; i++)             // pad with 0xFF
 							{
 								// The padding is written just past the loaded data, so the 10-byte
 								// tail sends 0xFF rather than leftover bytes.
-								uint16_ImageData.Buffer[(uint16_ImageData.MaxRAMAddress - 0x00010000 + 1) + i] = 0xFF;
+								RAMImageData.Buffer[(RAMImageData.MaxRAMAddress - 0x00010000 + 1) + i] = 0xFF;
 							}
-							end = 10;
+							length = 10;
 						}
-						else if ((end & 0X01) == (1))
+						else if ((length & 0x01) == 1)
 						{
-							end++;
+							length++;
 						}
 
 						// Byte addresses are halved back into word addresses, so this header
 						// carries bits 1 to 16 of the address.
 						writer.Write((byte) (start >> 9));
 						writer.Write((byte) (start >> 1));
-						writer.Write((byte) (end >> 8));
-						writer.Write((byte) end);
+						writer.Write((byte) (length >> 8));
+						writer.Write((byte) length);
 
-						while (end-- != 0) writer.Write(uint16_ImageData.Buffer[start++ - (0x00010000)]);
+						while (length-- != 0) writer.Write(RAMImageData.Buffer[start++ - (0x00010000)]);
 					}
 
 					// A zero-length block after the RAM blocks ends the section and carries its
 					// start address.
-					writer.Write((byte) (uint16_ImageData.MinRAMAddress >> 9));
-					writer.Write((byte) (uint16_ImageData.MinRAMAddress >> 1));
+					writer.Write((byte) (RAMImageData.MinRAMAddress >> 9));
+					writer.Write((byte) (RAMImageData.MinRAMAddress >> 1));
 					writer.Write((byte) 0x00);
 					writer.Write((byte) 0x00);
 
 					//
 					//  load application image into flash
 					//
-                FlashImageBuffer uint16_FlashImageData = new FlashImageBuffer(
+                FlashImageBuffer FlashImageData = new FlashImageBuffer(
 				      (cur_dspsetup.App_Crc_Address
 				       - cur_dspsetup.App_Entry_Address + 2), 0xFFFF);
 
@@ -181,7 +181,7 @@ namespace ProcessBootImage
 					{
 						string     inline;
 						Hex4       len  = new Hex4(0);
-						Hex4       uc   = new Hex4(0);
+						Hex4       upper = new Hex4(0);
 						Hex4       addr = new Hex4(0);
 						Hex4       work = new Hex4(0);
 
@@ -198,7 +198,7 @@ namespace ProcessBootImage
 								for (uint i = 0; i < len.value; i++)
 								{
 									work.FromString(inline.Substring(9 + 2*(int)i, 2));
-									uint16_FlashImageData.DspInsert((uc.value << 16) + addr.value++, (byte) work.value, cur_dspsetup.App_Entry_Address);
+									FlashImageData.DspInsert((upper.value << 16) + addr.value++, (byte) work.value, cur_dspsetup.App_Entry_Address);
 								}
 							}
 							else if (inline.Substring(7,2) == "01" && inline.Length == 11)
@@ -207,7 +207,7 @@ namespace ProcessBootImage
 							}
 							else if (inline.Substring(7,2) == "04" && inline.Length == 15)
 							{    // Extended Linear address
-								uc.FromString(inline.Substring(9,4));
+								upper.FromString(inline.Substring(9,4));
 							}
 						}
 					}
@@ -222,42 +222,42 @@ namespace ProcessBootImage
 					for (start  = cur_dspsetup.App_Entry_Address;
 					     start < cur_dspsetup.App_Crc_Address; start+=2)
 					{
-						crc.Update(uint16_FlashImageData.DspWordAt(start, cur_dspsetup.App_Entry_Address));
+						crc.Update(FlashImageData.DspWordAt(start, cur_dspsetup.App_Entry_Address));
 					}
 
 					// The CRC is stored low byte first, the reverse of the big-endian data words.
-					uint16_FlashImageData.DspInsert(cur_dspsetup.App_Crc_Address, (byte) (crc.value), cur_dspsetup.App_Entry_Address);
-					uint16_FlashImageData.DspInsert(cur_dspsetup.App_Crc_Address + 1, (byte) (crc.value >> 8), cur_dspsetup.App_Entry_Address);
+					FlashImageData.DspInsert(cur_dspsetup.App_Crc_Address, (byte) (crc.value), cur_dspsetup.App_Entry_Address);
+					FlashImageData.DspInsert(cur_dspsetup.App_Crc_Address + 1, (byte) (crc.value >> 8), cur_dspsetup.App_Entry_Address);
 					crcValue = crc.value;
 
 				//  16 bit compare to skip erased words
-				start = uint16_FlashImageData.MinFlashAddress;
-				while ( start <= uint16_FlashImageData.MaxFlashAddress )
+				start = FlashImageData.MinFlashAddress;
+				while ( start <= FlashImageData.MaxFlashAddress )
 				  {
 					// Erased words are skipped two bytes at a time, so erased areas produce no
 					// block.
-					if (uint16_FlashImageData.DspWordAt(start, cur_dspsetup.App_Entry_Address) == 0xFFFF)
+					if (FlashImageData.DspWordAt(start, cur_dspsetup.App_Entry_Address) == 0xFFFF)
 					{
-					  if ((start += 2) <= uint16_FlashImageData.MaxFlashAddress) continue;
+					  if ((start += 2) <= FlashImageData.MaxFlashAddress) continue;
 					}
-					if (start > uint16_FlashImageData.MaxFlashAddress) break;
+					if (start > FlashImageData.MaxFlashAddress) break;
 
 					//Set the send size limit 256 bytes and padding 1 byte
-					uint uint16    = uint16_FlashImageData.MaxFlashAddress - start + 1;
-					if(uint16 > 256) uint16=256;
-					else if((uint16 & 0x01)==1) uint16++;
+					uint length    = FlashImageData.MaxFlashAddress - start + 1;
+					if(length > 256) length=256;
+					else if((length & 0x01)==1) length++;
 
 					// Length of data which will be sent
-					uint end       = start+uint16;
+					uint end       = start+length;
 
 					// Find tail, Not include from 0xFFFF series
 					for (  ; end > start; end-=2)
 					{
 					  // Trailing 0xFFFF words are cut from the block, so a block never ends in
 					  // erased words.
-					  if (uint16_FlashImageData.DspWordAt(end-2, cur_dspsetup.App_Entry_Address) != 0xFFFF) break;
+					  if (FlashImageData.DspWordAt(end-2, cur_dspsetup.App_Entry_Address) != 0xFFFF) break;
 					}
-					uint16    = end-start;
+					length    = end-start;
 
 					// Send new Address
 					writer.Write((byte) (start >> 25));
@@ -266,7 +266,7 @@ namespace ProcessBootImage
 					writer.Write((byte) (start >> 1 ));
 
 					// short block before the CRC address is padded to 10 bytes
-					if (uint16 < 10 && start < cur_dspsetup.App_Crc_Address)
+					if (length < 10 && start < cur_dspsetup.App_Crc_Address)
 					{
 						// Only blocks before the CRC address are padded; the CRC block may stay
 						// shorter than 10 bytes.
@@ -274,28 +274,28 @@ namespace ProcessBootImage
 						writer.Write((byte) (i >> 8));
 						writer.Write((byte)  i     );
 
-						//  Pad with 0xFF to make uint16 = 10
-						i = 10-uint16;
+						//  Pad with 0xFF to make length = 10
+						i = 10-length;
 
-						while(uint16-- != 0) writer.Write(uint16_FlashImageData.Buffer[start++ - cur_dspsetup.App_Entry_Address]);
+						while(length-- != 0) writer.Write(FlashImageData.Buffer[start++ - cur_dspsetup.App_Entry_Address]);
 
 						for (int j = 0; j<i; j++) writer.Write(((byte) 0xFF));
 					}
 					else
 					{
-						writer.Write((byte) (uint16 >> 8));
-						writer.Write((byte)  uint16     );
-						while(uint16-- != 0) writer.Write(uint16_FlashImageData.Buffer[start++ - cur_dspsetup.App_Entry_Address]);
+						writer.Write((byte) (length >> 8));
+						writer.Write((byte)  length     );
+						while(length-- != 0) writer.Write(FlashImageData.Buffer[start++ - cur_dspsetup.App_Entry_Address]);
 					}
 
-					if (start > uint16_FlashImageData.MaxFlashAddress) break;
+					if (start > FlashImageData.MaxFlashAddress) break;
 				  }
 				// A zero-length block after the flash blocks ends the image and carries the lowest
 				// loaded word address.
-				writer.Write((byte) (uint16_FlashImageData.MinFlashAddress >> 25));
-				writer.Write((byte) (uint16_FlashImageData.MinFlashAddress >> 17));
-				writer.Write((byte) (uint16_FlashImageData.MinFlashAddress >> 9 ));
-				writer.Write((byte) (uint16_FlashImageData.MinFlashAddress >> 1 ));
+				writer.Write((byte) (FlashImageData.MinFlashAddress >> 25));
+				writer.Write((byte) (FlashImageData.MinFlashAddress >> 17));
+				writer.Write((byte) (FlashImageData.MinFlashAddress >> 9 ));
+				writer.Write((byte) (FlashImageData.MinFlashAddress >> 1 ));
 
 				writer.Write((byte) 0x00);
 				writer.Write((byte) 0x00);
