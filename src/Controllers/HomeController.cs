@@ -9,13 +9,13 @@ namespace pro.Controllers
 {
     public class HomeController : Controller
     {      
-        IHome obj;
+        IHome home;
         //creating whole project entities here
         projectEntities cx = new projectEntities();
         /*********************matching Controller with IHome on run time**********************/
-        public HomeController(IHome obj1)
+        public HomeController(IHome home)
         {
-            obj = obj1;                                                      
+            this.home = home;
         }
         /***********************************Home Page**************************************/
         public int id, uid;
@@ -42,11 +42,10 @@ namespace pro.Controllers
                 return View("~/Views/Home/Index.cshtml");
             }
             string path;
-            User u = new User();
             // getting userid here
             uid = int.Parse(Session["Id"].ToString());
            //get user name from userid
-            u = obj.home12(uid); ViewBag.us = u;
+            User u = home.home12(uid); ViewBag.us = u;
             //get cover photo
             if (u.cover == null) { ViewBag.cvr = Url.Content("~/Images/welcome.jpg"); }
             else 
@@ -79,8 +78,7 @@ namespace pro.Controllers
         /**********************************Login Button ******************************/
         public ActionResult login(User u)
         {
-            User e = new User();
-            e=obj.login(u);//finding user using user name and password  from the database
+            User e = home.login(u);//finding user using user name and password  from the database
             if (e.Id != 0)//if there is a user exist
             {
                 int id = e.Id;//get the id of the user
@@ -92,14 +90,13 @@ namespace pro.Controllers
                 return View("homePage");
             }
             //if there i no user exist the tell the user that either his username  or password is wrong
-            ViewBag.asx = "Invalid User Name or Password";
+            ViewBag.error = "Invalid User Name or Password";
             return View("tmp");//view which tells that there is err
         }
 
         public JsonResult CheckUserName(User u)
         {
-            User e = new User();
-            bool b = obj.CheckUserName(u);
+            bool b = home.CheckUserName(u);
             if (b) { return Json(false, JsonRequestBehavior.AllowGet); }
             return Json(true, JsonRequestBehavior.AllowGet);
         }
@@ -107,12 +104,11 @@ namespace pro.Controllers
         /*************************************Sign Up **********************************/
         public ActionResult signup(User u)
         {
-            User e = new User();
             // Database mai User check krdo chechk krdo
-            bool b = obj.CheckUserName(u);//check user name and password available in db
+            bool b = home.CheckUserName(u);//check user name and password available in db
             if (!b)
             {
-                ViewBag.asx = "User already exist";
+                ViewBag.error = "User already exist";
                 return View("tmp");
             }
 
@@ -120,7 +116,7 @@ namespace pro.Controllers
             u.cover = "welcome.jpg";
             if (u.Gender == "Male") { u.dp = "male.jpg"; }
             else { u.dp = "female.jpg"; }
-            u = obj.signup(u); //saving user in db and returing back the user with its ID
+            u = home.signup(u); //saving user in db and returing back the user with its ID
            
             /*****************************TO setting Session on for 4 Minutes*****************************/
             Session["Id"] = u.Id;//Setting Session "Id" on
@@ -173,7 +169,7 @@ namespace pro.Controllers
         }
 
         /*************************************Save Button*************************************/
-        [HttpPostAttribute()]
+        [HttpPost]
         public ActionResult save(){
             Guid name   = Guid.NewGuid();
             if (Session["Id"] == null)//if session is expired go to index
@@ -200,7 +196,7 @@ namespace pro.Controllers
                     p.Posted_By = uid.ToString();                                                                       
                     p.Text = Request["txt"];
                     p.Picurl = filename;
-                    obj.savepost(p);                                                        
+                    home.savepost(p);                                                        
                 }
 
               return View("homePage");
@@ -242,7 +238,7 @@ namespace pro.Controllers
                 return Json(false, JsonRequestBehavior.AllowGet);
             }
             int uId = int.Parse(Session["Id"].ToString());
-         List<Post>   list = obj.getposts(uId);
+         List<Post>   list = home.getposts(uId);
          for (int i = 0; i < list.Count; i++)
          {
              list[i].Picurl = "/Images/" + list[i].Posted_By + "post/" + list[i].Picurl;
