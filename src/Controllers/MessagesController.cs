@@ -22,7 +22,7 @@ namespace pro.Controllers
             foreach(var item in q){
                 m.UserData.Add(item.us2);
             }
-            if(m.UserData.Capacity != 0)
+            if(m.UserData.Count != 0)
             {
                 m.Us = m.UserData.First();
             }

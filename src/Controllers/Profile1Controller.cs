@@ -82,22 +82,22 @@ namespace pro.Controllers
             List<string> lst = new List<string>();
             string redr;
             DirectoryInfo cvdr = new DirectoryInfo(Server.MapPath("~/Images/"+i+"cover/")) ;
-            List<FileInfo> tsks = cvdr.GetFiles().ToList();
-            foreach (FileInfo j in tsks)
+            List<FileInfo> files = cvdr.GetFiles().ToList();
+            foreach (FileInfo j in files)
             {
                 redr = "~/Images/" + i + "cover/" + j.Name;
                 lst.Add(Url.Content(redr));
             }
             DirectoryInfo dpdr = new DirectoryInfo(Server.MapPath("~/Images/" + i + "dp/"));
-              tsks = dpdr.GetFiles().ToList();
-            foreach (FileInfo j in tsks)
+              files = dpdr.GetFiles().ToList();
+            foreach (FileInfo j in files)
             {
                 redr = "~/Images/" + i + "dp/" + j.Name;
                 lst.Add(Url.Content(redr));
             }
             DirectoryInfo postdr = new DirectoryInfo(Server.MapPath("~/Images/" + i + "post/"));
-             tsks = postdr.GetFiles().ToList();
-            foreach (FileInfo j in tsks)
+             files = postdr.GetFiles().ToList();
+            foreach (FileInfo j in files)
             {
                 redr = "~/Images/" + i + "post/" + j.Name;
                 lst.Add(Url.Content(redr));
@@ -108,7 +108,7 @@ namespace pro.Controllers
 
         public ActionResult Save()
         {
-            Guid obj = Guid.NewGuid();
+            Guid name = Guid.NewGuid();
             if (Session["Id"] == null)
             {
                 return View("~/Views/Home/Index.cshtml");
@@ -118,7 +118,7 @@ namespace pro.Controllers
             if (HomeController.IsPicture(uplodedimg))
             {
                 string path = i + "cover/";
-                string filename = obj.ToString() + Path.GetFileName(uplodedimg.FileName);
+                string filename = name.ToString() + Path.GetFileName(uplodedimg.FileName);
                 uplodedimg.SaveAs(Server.MapPath("~/Images/" + path + filename));
                 ViewBag.cvr = Url.Content("~/Images/" + path + filename);
                 i= int.Parse(Session["Id"].ToString());
@@ -195,7 +195,7 @@ namespace pro.Controllers
         }
         public ActionResult savedp()
         {
-            Guid obj = Guid.NewGuid();
+            Guid name = Guid.NewGuid();
             if (Session["Id"] == null)
             {
                 return View("~/Views/Home/Index.cshtml");
@@ -205,7 +205,7 @@ namespace pro.Controllers
             if (HomeController.IsPicture(uplodedimg))
             {
                 string path = i + "dp/";
-                string filename = obj.ToString() + Path.GetFileName(uplodedimg.FileName);
+                string filename = name.ToString() + Path.GetFileName(uplodedimg.FileName);
                 uplodedimg.SaveAs(Server.MapPath("~/Images/" + path + filename));
                 ViewBag.prof = Url.Content("~/Images/" + path + filename);
                 i = int.Parse(Session["Id"].ToString());

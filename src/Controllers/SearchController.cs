@@ -23,8 +23,7 @@ namespace pro.Controllers
                 return View("~/Views/Home/Index.cshtml");
 
             int uid = int.Parse(Session["Id"].ToString());
-            string n = Request["srch"];
-            str = n;
+            str = Request["srch"];
             tbls t = new tbls();
             t.UserData = cx.Users.Select(x => x).Where(y => (y.Id != uid) && (y.Fname.Contains(str) || y.Lname.Contains(str) || y.UserName.Equals(str) || y.Email.Equals(str)));
             t.ReqData = cx.Requests;
